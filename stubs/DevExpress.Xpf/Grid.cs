@@ -32,27 +32,15 @@ namespace DevExpress.Xpf.Grid
     public class TableView
     {
         private DataGrid grid;
-        private bool allowEditing = true;
 
-        public bool AllowEditing
-        {
-            get { return allowEditing; }
-            set
-            {
-                allowEditing = value;
-                Attach(grid);
-            }
-        }
+        public bool AllowEditing { get; set; } = true;
 
         public bool ShowGroupPanel { get; set; }
 
         internal void Attach(DataGrid owner)
         {
             grid = owner;
-            if (grid != null)
-            {
-                grid.IsReadOnly = !allowEditing;
-            }
+            grid.IsReadOnly = !AllowEditing;
         }
 
         public void CommitEditing()
