@@ -10,6 +10,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Windows.Controls;
 using System.Data.OleDb;
+using System.Security.Cryptography;
 
 namespace RalnoRen
 {
@@ -25,7 +26,7 @@ namespace RalnoRen
         public static string IsUsePrinterType = "";
 
         public static string databasename = ConfigurationManager.AppSettings["database"];
-        public static string databasepwd = "<password>";
+        public static string databasepwd = ConfigurationManager.AppSettings["databasepwd"];
         public static string SystemLanguage = "English";
 
 
@@ -50,18 +51,29 @@ namespace RalnoRen
             }
         }
 
+        //方法-----账户密码只存哈希(PBKDF2, 以用户名加盐)------------
+        public static string HashPassword(string UserName, string Password)
+        {
+            byte[] salt = Encoding.UTF8.GetBytes("msglist:" + (UserName ?? "").Trim().ToLowerInvariant());
+            Rfc2898DeriveBytes deriver = new Rfc2898DeriveBytes(Password ?? "", salt, 10000);
+            return Convert.ToBase64String(deriver.GetBytes(32));
+        }
+
         public static void ConnectionDb()
         {      
-            DBstring = "server=database.example;Initial Catalog=msglist;uid=sa;password=<password>; ";
+            DBstring = ConfigurationManager.AppSettings["CloudDatabase"];
             
            
             try
                 {
                     if (bool.Parse(ConfigurationManager.AppSettings["UseCloud"]))
                     {
-                        connCloud = new SqlConnection(DBstring);
+                        if (connCloud == null)
+                        {
+                            connCloud = new SqlConnection(DBstring);
+                            connCloud.Open();
+                        }
                         conn = new SqlConnection(DBstring);
-                        connCloud.Open();
                         conn.Open();
                     }
                     else
@@ -75,13 +87,14 @@ namespace RalnoRen
                 catch(Exception e)
                 {
                     System.Windows.Forms.MessageBox.Show("Database Connection Fail!" + Environment.NewLine + e.ToString());
+                    throw;
                 }
             
          
         }
         public static void OleConnectionDb()
         {
-            Oleconn = new OleDbConnection("server=" + databasename + "\\SQLEXPRESS;Initial Catalog=master;uid=sa;password=<password>; ");              
+            Oleconn = new OleDbConnection("Provider=SQLOLEDB;server=" + databasename + "\\SQLEXPRESS;Initial Catalog=master;uid=sa;password=" + databasepwd + "; ");              
             Oleconn.Open();
         }
 
@@ -109,6 +122,7 @@ namespace RalnoRen
                 System.Windows.Forms.Application.DoEvents();
             }
             sr.Close();
+            if (sqllines != "") vst.Add(sqllines);
             return vst;
         }
 
@@ -151,6 +165,9 @@ namespace RalnoRen
                 {
                     varExceptionInformation = varExceptionInformation +  varException.ToString() + Environment.NewLine;
                     varExceptionCount++;
+                    if (mySqlTransaction.Connection != null) mySqlTransaction.Rollback();
+                    mySqlTransaction = conn.BeginTransaction();
+                    mySqlCommand.Transaction = mySqlTransaction;
                 }              
                 progressBar1.Value++;
 
@@ -184,7 +201,9 @@ namespace RalnoRen
             ConnectionDb();
             SqlCommand checkIsExt = new SqlCommand("select * from sys.databases where name=@name", conn);
             checkIsExt.Parameters.AddWithValue("@name", DatabaseName ?? "");
-            if (checkIsExt.ExecuteScalar() != null)
+            object IsExt = checkIsExt.ExecuteScalar();
+            conn.Close();
+            if (IsExt != null)
                 return true;
             else
                 return false;
@@ -196,8 +215,14 @@ namespace RalnoRen
             ConnectionDb();
             SqlDataAdapter sqlAdapter = new SqlDataAdapter(P_str_cmdtxt, conn);
             DataSet dataSet = new DataSet();
-            sqlAdapter.Fill(dataSet);
-            conn.Close();
+            try
+            {
+                sqlAdapter.Fill(dataSet);
+            }
+            finally
+            {
+                conn.Close();
+            }
             return dataSet;
         }
 
@@ -207,8 +232,14 @@ namespace RalnoRen
             SqlDataAdapter sqlAdapter = new SqlDataAdapter(P_str_cmdtxt, conn);
             sqlAdapter.SelectCommand.Parameters.AddWithValue(paramName, paramValue ?? "");
             DataSet dataSet = new DataSet();
-            sqlAdapter.Fill(dataSet);
-            conn.Close();
+            try
+            {
+                sqlAdapter.Fill(dataSet);
+            }
+            finally
+            {
+                conn.Close();
+            }
             return dataSet;
         }
 
@@ -250,7 +281,7 @@ namespace RalnoRen
             ConnectionDb();
             SqlCommand dCmd = new SqlCommand(upCmd, conn);
             for (int i = 0; i < dr.ItemArray.Length; i++)
-                dCmd.Parameters.AddWithValue("@p" + i, dr[i].ToString());
+                dCmd.Parameters.AddWithValue("@p" + i, dr[i]);
             SqlDataAdapter sqlAdapter = new SqlDataAdapter();
             sqlAdapter.UpdateCommand = dCmd;
             sqlAdapter.UpdateCommand.ExecuteReader();
@@ -272,10 +303,11 @@ namespace RalnoRen
         }
 
         //方法-----添加数据库------------
-        public static void AddDatabaseLine(string strCmd)
+        public static void AddDatabaseLine(string strCmd, params SqlParameter[] Parameters)
         {
             ConnectionDb();
             SqlCommand dCmd = new SqlCommand(strCmd, conn);
+            dCmd.Parameters.AddRange(Parameters);
             SqlDataAdapter sqlAdapter = new SqlDataAdapter();
             sqlAdapter.InsertCommand = dCmd;
             sqlAdapter.InsertCommand.ExecuteReader();
@@ -430,6 +462,7 @@ namespace RalnoRen
                 }
             };
             p.Start();
+            p.BeginErrorReadLine();
             p.StandardInput.WriteLine(CommandLine + "&exit");
             p.StandardInput.AutoFlush = true;
             string output = p.StandardOutput.ReadToEnd();

@@ -46,7 +46,7 @@ namespace RalnoRen
             try
             {
 
-                connector.LoginInfo = connector.reDs("Select * from msglist.dbo.Account where Owner_UserName= '" + SqlText(Username.Text) + "' and Owner_Password ='" + SqlText(Password.Password) + "'");
+                connector.LoginInfo = connector.reDs("Select * from msglist.dbo.Account where Owner_UserName= '" + SqlText(Username.Text) + "' and Owner_Password ='" + SqlText(connector.HashPassword(Username.Text, Password.Password)) + "'");
 
                 if (connector.LoginInfo.Tables[0].Rows.Count != 0)
                 {

@@ -13,11 +13,6 @@ namespace RalnoRen
 
         public static List<MessageListClass> GetMessageList(string Mode)
         {
-            //时区设置
-            //************************
-            System.TimeSpan localZone2 = System.TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now);
-            int TimejustH = localZone2.Hours ;
-            //************************
             string AccountSid;
             string AuthToken; 
             TwilioRestClient client;
@@ -42,14 +37,14 @@ namespace RalnoRen
                 foreach (var message in result.Messages)//<--api调用
                 {
                     //调整时间
-                    message.DateSent = message.DateSent.AddHours(TimejustH);
+                    message.DateSent = message.DateSent.ToLocalTime();
                     returnVar.Add(new MessageListClass   //<--固定格式
                     {
                         From = message.From,
                         To = message.To,
                         Body = message.Body,
-                        DateSent = message.DateSent.ToString().Split()[0],//<--原数据包中DateTime格式转换 成XAML中Binding支持的date 和time
-                        TimeSent = message.DateSent.ToString().Split()[1] + " " + message.DateSent.ToString().Split()[2],
+                        DateSent = message.DateSent.ToShortDateString(),//<--原数据包中DateTime格式转换 成XAML中Binding支持的date 和time
+                        TimeSent = message.DateSent.ToLongTimeString(),
                         Status= message.Status
 
                     });
@@ -61,7 +56,7 @@ namespace RalnoRen
                 foreach (var message in result.Messages)//<--api调用
                 {
                     //调整时间
-                    message.DateSent = message.DateSent.AddHours(TimejustH);
+                    message.DateSent = message.DateSent.ToLocalTime();
                     if (Mode == message.DateSent.Date.ToString())
                     {
 
@@ -70,8 +65,8 @@ namespace RalnoRen
                             From = message.From,
                             To = message.To,
                             Body = message.Body,
-                            DateSent = message.DateSent.ToString().Split()[0],//<--原数据包中DateTime格式转换 成XAML中Binding支持的date 和time
-                            TimeSent = message.DateSent.ToString().Split()[1] + " " + message.DateSent.ToString().Split()[2],
+                            DateSent = message.DateSent.ToShortDateString(),//<--原数据包中DateTime格式转换 成XAML中Binding支持的date 和time
+                            TimeSent = message.DateSent.ToLongTimeString(),
                             Status = message.Status
 
                         });

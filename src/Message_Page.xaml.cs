@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -533,9 +534,9 @@ namespace RalnoRen
             Coupon_Enable_Planner.IsChecked = bool.Parse(ConfigurationManager.AppSettings["Coupon_Enable_Planner"]);
 
             EmailAccountInProgram = ConfigurationManager.AppSettings["EmailAccount"];
-            EmailAccountInProgramPsw = ConfigurationManager.AppSettings["EmailAccountPsw"];
+            EmailAccountInProgramPsw = ReadEmailAccountPsw();
             EmailAccount.Text = ConfigurationManager.AppSettings["EmailAccount"];
-            EmailPassword.Password = ConfigurationManager.AppSettings["EmailAccountPsw"];
+            EmailPassword.Password = EmailAccountInProgramPsw;
 
             if (connector.LoginInfo.Tables[0].Rows[0]["Default_RealTime_Log"].ToString() == "")
             {
@@ -897,10 +898,10 @@ namespace RalnoRen
 
         private void Add_Click(object sender, RoutedEventArgs e)
         {
-            string ID = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+            string ID = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             grid.View.CommitEditing();
             sqlAdapter.Update(((DataView)grid.DataSource).Table);
-            connector.AddDatabaseLine("Insert Into [msglist].[dbo].[Customer] (ID,Default_Sent,OwnerAccountID,Customer_Tag) Values('" + ID + "','True','" + AccountID + "','" + connector.LoginInfo.Tables[0].Rows[0]["Business_Tag"] + "')");
+            connector.AddDatabaseLine("Insert Into [msglist].[dbo].[Customer] (ID,Default_Sent,OwnerAccountID,Customer_Tag) Values(@ID,'True',@OwnerAccountID,@Customer_Tag)", new SqlParameter("@ID", ID), new SqlParameter("@OwnerAccountID", AccountID), new SqlParameter("@Customer_Tag", connector.LoginInfo.Tables[0].Rows[0]["Business_Tag"]));
             grid.DataSource = GetData();
         }
 
@@ -910,6 +911,7 @@ namespace RalnoRen
             sqlAdapter.Update(((DataView)grid.DataSource).Table);
             // Get Selected row data
             var selectedRowData = (grid.SelectedItem as DataRowView);
+            if (selectedRowData == null) return;
             var face = selectedRowData[0];
             connector.DelDatabaseLine("Delete From [msglist].[dbo].[Customer] where ID = '" + face + "' and OwnerAccountID = '" + AccountID + "'");
             grid.DataSource = GetData();
@@ -1289,8 +1291,8 @@ namespace RalnoRen
         public static void FtpConn(string FromPah, string filename)
         {
             clsFTP objFTP = new clsFTP();
-            objFTP.UserName = "ftp_user";
-            objFTP.Password = "YOUR_FTP_PASSWORD";
+            objFTP.UserName = ConfigurationManager.AppSettings["FtpAccount"];
+            objFTP.Password = ConfigurationManager.AppSettings["FtpAccountPsw"];
             string FtpUrl = "ftp://203.0.113.10/coupons/uploadPic/";
 
             objFTP.Uri = new Uri(FtpUrl);
@@ -1332,8 +1334,8 @@ namespace RalnoRen
             ChangeConfiguration(Config, "File Name");
 
             clsFTP objFTP = new clsFTP();
-            objFTP.UserName = "ftp_user";
-            objFTP.Password = "YOUR_FTP_PASSWORD";
+            objFTP.UserName = ConfigurationManager.AppSettings["FtpAccount"];
+            objFTP.Password = ConfigurationManager.AppSettings["FtpAccountPsw"];
             string FtpUrl = "ftp://203.0.113.10/coupons/uploadPic/";
             objFTP.Uri = new Uri(FtpUrl);
 
@@ -1640,7 +1642,21 @@ namespace RalnoRen
             EmailAccountInProgram = EmailAccount.Text;
             EmailAccountInProgramPsw = EmailPassword.Password;
             ChangeConfiguration("EmailAccount", EmailAccountInProgram);
-            ChangeConfiguration("EmailAccountPsw", EmailAccountInProgramPsw);
+            ChangeConfiguration("EmailAccountPsw", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(EmailAccountInProgramPsw), null, DataProtectionScope.CurrentUser)));
+        }
+
+        //邮箱密码经 Windows 数据保护(DPAPI)加密后存于配置文件; 解不开的按旧版的明文读取
+        private static string ReadEmailAccountPsw()
+        {
+            string Saved = ConfigurationManager.AppSettings["EmailAccountPsw"];
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(Saved), null, DataProtectionScope.CurrentUser));
+            }
+            catch
+            {
+                return Saved;
+            }
         }
 
         void DoSentEmail(DataSet Allcustomer,bool Quiet)

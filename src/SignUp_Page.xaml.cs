@@ -109,11 +109,11 @@ namespace RalnoRen
                     TagsT = TagsT.Substring(0, TagsT.Length - 1);
                     
 
-                    string NowID = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+                    string NowID = DateTime.Now.ToString("yyyyMMddHHmmssfff");
 
-                    connector.AddDatabaseLine("Insert Into msglist.dbo.Account (AccountID,C,Locked,Special_Event,Test_Account,Owner_FName,Owner_LName,Owner_Email,Owner_Phone,Owner_BusinessName,Owner_Address,Owner_UserName,Owner_Password,Number_On_Account,Default_Language,Default_RealTime_Log,Business_Tag) Values('" + NowID + "','CNDH2E8Sb8HDxVhTAmMa9g==','True','" + DateTime.Now.ToString() + "','False','" + SqlText(Fname.Text) + "','" + SqlText(Lname.Text) + "','" + SqlText(Email.Text) + "','" + SqlText(Phone.Text) + "','" + SqlText(Business.Text) + "','" + SqlText(Address1.Text) + " " + SqlText(Address2.Text) + " " + SqlText(City.Text) + "," + SqlText(State.Text) + " " + SqlText(Zip.Text) + "','" + SqlText(Email.Text) + "','" + SqlText(Password.Text) + "','+1 555-555-0100','" + SqlText(MyLanguage) + "','False','" + SqlText(TagsT) + "')");
+                    connector.AddDatabaseLine("Insert Into msglist.dbo.Account (AccountID,C,Locked,Special_Event,Test_Account,Owner_FName,Owner_LName,Owner_Email,Owner_Phone,Owner_BusinessName,Owner_Address,Owner_UserName,Owner_Password,Number_On_Account,Default_Language,Default_RealTime_Log,Business_Tag) Values('" + NowID + "','CNDH2E8Sb8HDxVhTAmMa9g==','True','" + DateTime.Now.ToString() + "','False','" + SqlText(Fname.Text) + "','" + SqlText(Lname.Text) + "','" + SqlText(Email.Text) + "','" + SqlText(Phone.Text) + "','" + SqlText(Business.Text) + "','" + SqlText(Address1.Text) + " " + SqlText(Address2.Text) + " " + SqlText(City.Text) + "," + SqlText(State.Text) + " " + SqlText(Zip.Text) + "','" + SqlText(Email.Text) + "','" + SqlText(connector.HashPassword(Email.Text, Password.Text)) + "','+1 555-555-0100','" + SqlText(MyLanguage) + "','False','" + SqlText(TagsT) + "')");
                     MessageBox.Show("Sign Up Success!");
-                    connector.LoginInfo = connector.reDs("Select * from msglist.dbo.Account where Owner_UserName= '" + SqlText(Email.Text) + "' and Owner_Password ='" + SqlText(Password.Text) + "'");
+                    connector.LoginInfo = connector.reDs("Select * from msglist.dbo.Account where Owner_UserName= '" + SqlText(Email.Text) + "' and Owner_Password ='" + SqlText(connector.HashPassword(Email.Text, Password.Text)) + "'");
 
                     MainWindow.IsLogin = true;
 
