@@ -342,9 +342,9 @@ namespace RalnoRen
             sqlCmd.Connection = conn;
             sqlCmd.CommandType = CommandType.Text;
 
-            int rore = sqlCmd.ExecuteNonQuery();
+            int rows = sqlCmd.ExecuteNonQuery();
             conn.Close();
-            return rore;
+            return rows;
         }
 
         //删除一份 菜
@@ -372,7 +372,7 @@ namespace RalnoRen
             DelDatabaseLine("Delete from [trn].[dbo].[tblOrder] where ID=@orderID", "@orderID", OrderID);
         }
 
-        private static string reOrderTypeEn(int typeN)
+        private static string reOrderTypeCn(int typeN)
         {
             string type = "";
             switch (typeN)
@@ -404,7 +404,7 @@ namespace RalnoRen
             }
             return type;
         }
-        private static string reOrderTypeCn(int typeN)
+        private static string reOrderTypeEn(int typeN)
         {
             string type = "";
             switch (typeN)
