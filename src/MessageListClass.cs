@@ -23,11 +23,11 @@ namespace RalnoRen
             AuthToken = "YOUR_TWILIO_AUTH_TOKEN";
               client = new TwilioRestClient(AccountSid, AuthToken);
 
-            var messages = new MessageListRequest();
-            messages.From=connector.LoginInfo.Tables[0].Rows[0]["Number_On_Account"].ToString();
+            var request = new MessageListRequest();
+            request.From=connector.LoginInfo.Tables[0].Rows[0]["Number_On_Account"].ToString();
 
             //调用消息返回对象
-            MessageResult result = client.ListMessages(messages);
+            MessageResult result = client.ListMessages(request);
             //固定消息返回类型：
             List<MessageListClass> returnVar = new List<MessageListClass>();
 
