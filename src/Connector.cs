@@ -264,9 +264,9 @@ namespace RalnoRen
             for (int i = 0; i < dr.ItemArray.Length; i++)
             {
                 if (i != dr.ItemArray.Length - 1)
-                    upCmd += "[" + dr.Table.Columns[i].ColumnName.ToString() + "],";
+                    upCmd += "[" + dr.Table.Columns[i].ColumnName + "],";
                 else
-                    upCmd += "[" + dr.Table.Columns[i].ColumnName.ToString() + "]";
+                    upCmd += "[" + dr.Table.Columns[i].ColumnName + "]";
             }
             upCmd += ") ";
             upCmd += "Values (";
@@ -316,9 +316,8 @@ namespace RalnoRen
         //方法-----删除数据库------------
         public static void DelDatabaseLine(string str)
         {
-            string delCmd = str;
             ConnectionDb();
-            SqlCommand dCmd = new SqlCommand(delCmd, conn);
+            SqlCommand dCmd = new SqlCommand(str, conn);
             SqlDataAdapter sqlAdapter = new SqlDataAdapter();
             sqlAdapter.DeleteCommand = dCmd;
             sqlAdapter.DeleteCommand.ExecuteReader();

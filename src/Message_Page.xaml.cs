@@ -30,11 +30,11 @@ namespace RalnoRen
         {
             if (LanguageIn == "English")
             {
-                return "Your Card will be charge $ " + Amount.ToString() + ".Would you like to Continue ？";
+                return "Your Card will be charge $ " + Amount + ".Would you like to Continue ？";
             }
             else if (LanguageIn == "Chinese")
             {
-                return "您的信用卡将被授权收取 $ " + Amount.ToString() + ". 您想要继续么？";
+                return "您的信用卡将被授权收取 $ " + Amount + ". 您想要继续么？";
             }
             return "";
         
@@ -912,8 +912,7 @@ namespace RalnoRen
             // Get Selected row data
             var selectedRowData = (grid.SelectedItem as DataRowView);
             if (selectedRowData == null) return;
-            var face = selectedRowData[0];
-            connector.DelDatabaseLine("Delete From [msglist].[dbo].[Customer] where ID = '" + face + "' and OwnerAccountID = '" + AccountID + "'");
+            connector.DelDatabaseLine("Delete From [msglist].[dbo].[Customer] where ID = '" + selectedRowData[0] + "' and OwnerAccountID = '" + AccountID + "'");
             grid.DataSource = GetData();
         }
 
@@ -1134,10 +1133,9 @@ namespace RalnoRen
 
         private void Title_EditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
-            string CurentChange = Title.Text;
             if (System.Text.Encoding.Default.GetByteCount(Title.Text) > 18)
             {
-                Title.Text = CurentChange.Substring(0, CurentChange.Length - 1);
+                Title.Text = Title.Text.Substring(0, Title.Text.Length - 1);
             }
         }
 
@@ -1175,10 +1173,9 @@ namespace RalnoRen
 
         private void Title_EditValueChanged_Birthday(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
-            string CurentChange = Title_Birthday.Text;
             if (System.Text.Encoding.Default.GetByteCount(Title_Birthday.Text) > 18)
             {
-                Title_Birthday.Text = CurentChange.Substring(0, CurentChange.Length - 1);
+                Title_Birthday.Text = Title_Birthday.Text.Substring(0, Title_Birthday.Text.Length - 1);
             }
 
         }
@@ -1217,10 +1214,9 @@ namespace RalnoRen
 
         private void Title_EditValueChanged_Planner(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
-            string CurentChange = Title_Planner.Text;
             if (System.Text.Encoding.Default.GetByteCount(Title_Planner.Text) > 18)
             {
-                Title_Planner.Text = CurentChange.Substring(0, CurentChange.Length - 1);
+                Title_Planner.Text = Title_Planner.Text.Substring(0, Title_Planner.Text.Length - 1);
             }
         }
 
@@ -1354,7 +1350,7 @@ namespace RalnoRen
             openFileDialog.Multiselect = false;
             openFileDialog.Filter = "gif files (*.gif)|*.gif|jpg files (*.jpg)|*.jpg|gif files (*.png)|*.png|All files (*.*)|*.*";
             openFileDialog.ShowDialog();
-            if (openFileDialog.FileName.ToString() != "")
+            if (openFileDialog.FileName != "")
             {
                 string FileNameInProgram = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
                 string[] SplitFileName0 = openFileDialog.FileName.Split('\\');
@@ -1384,7 +1380,7 @@ namespace RalnoRen
             openFileDialog.Multiselect = false;
             openFileDialog.Filter = "gif files (*.gif)|*.gif|jpg files (*.jpg)|*.jpg|gif files (*.png)|*.png|All files (*.*)|*.*";
             openFileDialog.ShowDialog();
-            if (openFileDialog.FileName.ToString() != "")
+            if (openFileDialog.FileName != "")
             {
                 try
                 {
@@ -1413,7 +1409,7 @@ namespace RalnoRen
             openFileDialog.Multiselect = false;
             openFileDialog.Filter = "gif files (*.gif)|*.gif|jpg files (*.jpg)|*.jpg|gif files (*.png)|*.png|All files (*.*)|*.*";
             openFileDialog.ShowDialog();
-            if (openFileDialog.FileName.ToString() != "")
+            if (openFileDialog.FileName != "")
             {
                 try
                 {
@@ -1440,7 +1436,7 @@ namespace RalnoRen
         private void DoChargeAmount(double Price, int AddNewCount)
         {
             Price = Math.Round(Price*(1.029)+0.30, 2);
-            if (System.Windows.Forms.MessageBox.Show(ChargePop(MyLanguage, Price.ToString().ToString()), "Continue?", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
+            if (System.Windows.Forms.MessageBox.Show(ChargePop(MyLanguage, Price.ToString()), "Continue?", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
             {
                 try
                 {
@@ -1729,11 +1725,11 @@ namespace RalnoRen
 
         private void Show_Seleted_Date_Click(object sender, RoutedEventArgs e)
         {
-            DateTime LogTime = (DateTime)Log_Date.DateTime;
+            DateTime LogTime = Log_Date.DateTime;
             LogTime = LogTime.Date;
             if (LogTime.ToString() != "")
             {
-                LogTime = (DateTime)Log_Date.DateTime;
+                LogTime = Log_Date.DateTime;
                 LogTime = LogTime.Date;
                 this.DataContext = new ViewModel(LogTime.ToString());
             }
